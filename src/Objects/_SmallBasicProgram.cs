@@ -209,8 +209,16 @@ internal sealed class _SmallBasicProgram
               
               mwork11 = ((mcomment_m + ((Microsoft.SmallBasic.Library.Primitive)(" "))) + (mwork11));
               mlabel_master = (mlabel_master + ((Microsoft.SmallBasic.Library.Primitive)(1)));
-              mlabel_name = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(mwork13, mlabel_name, mlabel_master);
-              mlabel_line = Microsoft.SmallBasic.Library.Primitive.SetArrayValue((mline_count * ((Microsoft.SmallBasic.Library.Primitive)(10))), mlabel_line, mlabel_master);
+              mlabel_count = mlabel_master;
+              while (Microsoft.SmallBasic.Library.Primitive.ConvertToBoolean((Microsoft.SmallBasic.Library.Text.GetLength(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(mlabel_name, (mlabel_count - ((Microsoft.SmallBasic.Library.Primitive)(1))))) > Microsoft.SmallBasic.Library.Text.GetLength(mwork13))))
+              {
+                mlabel_name = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(mlabel_name, (mlabel_count - ((Microsoft.SmallBasic.Library.Primitive)(1)))), mlabel_name, mlabel_count);
+                mlabel_line = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(Microsoft.SmallBasic.Library.Primitive.GetArrayValue(mlabel_line, (mlabel_count - ((Microsoft.SmallBasic.Library.Primitive)(1)))), mlabel_line, mlabel_count);
+                mlabel_count = (mlabel_count - ((Microsoft.SmallBasic.Library.Primitive)(1)));
+              }
+              
+              mlabel_name = Microsoft.SmallBasic.Library.Primitive.SetArrayValue(mwork13, mlabel_name, mlabel_count);
+              mlabel_line = Microsoft.SmallBasic.Library.Primitive.SetArrayValue((mline_count * ((Microsoft.SmallBasic.Library.Primitive)(10))), mlabel_line, mlabel_count);
             }
             
             mwork12 = Microsoft.SmallBasic.Library.Text.GetSubText(mwork11, ((Microsoft.SmallBasic.Library.Primitive)(1)), ((Microsoft.SmallBasic.Library.Primitive)(2)));

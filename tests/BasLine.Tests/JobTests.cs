@@ -61,12 +61,12 @@ public class JobTests : IDisposable
   [Fact]
   public void ConvertNumbersLinesAndReplacesLabels()
   {
-    File.WriteAllText(Input, "GOTO @end\r\n@top PRINT 1\r\nrem see @top\r\n// skip\r\nGOSUB @top\r\n@end\r\n");
+    File.WriteAllText(Input, "GOTO @end\r\n@top PRINT 1\r\nrem see @top\r\n// skip\r\nGOSUB @top\r\n@end\r\n@e\r\nGOTO @e\r\n");
     string output = Run("y\n", "in.bas");
-    Assert.Equal("10 GOTO 60\r\n20 rem @top PRINT 1\r\n30 rem see @top\r\n40 \r\n50 GOSUB 20\r\n60 rem @end\r\n", File.ReadAllText(Output));
-    Assert.Contains("テキスト行数 7", output);
-    Assert.Contains("ラベル定義数 2", output);
-    Assert.Contains("ラベル使用数 2", output);
+    Assert.Equal("10 GOTO 60\r\n20 rem @top PRINT 1\r\n30 rem see @top\r\n40 \r\n50 GOSUB 20\r\n60 rem @end\r\n70 rem @e\r\n80 GOTO 70\r\n", File.ReadAllText(Output));
+    Assert.Contains("テキスト行数 9", output);
+    Assert.Contains("ラベル定義数 3", output);
+    Assert.Contains("ラベル使用数 3", output);
     Assert.Contains("変換ファイルを出力しました", output);
   }
 
